@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// The script on every block prefab.
+public class CubeDefault : MonoBehaviour
+{
+}
