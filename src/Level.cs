@@ -143,7 +143,7 @@ public class Level : MonoBehaviour
     public void Win()
     {
         GameObject.Find("Ball").GetComponent<BallScript>().score = 0;
-        bool pause = true;
+        bool keepPlaying = true;
         curLevel++;
         GameObject.Find("MainMenu").GetComponent<MainMenuScript>().choosedLevel = curLevel;
         Debug.Log("Choosed lev = " + curLevel);
@@ -168,13 +168,13 @@ public class Level : MonoBehaviour
                 img.GetComponent<Image>().enabled = true;
                 go.GetComponent<Canvas>().enabled = true;
                 GameObject.Find("BonusSnd").GetComponent<AudioSource>().Play();
-                pause = false;
+                keepPlaying = false;
             }          
         }
         GoLevel(curLevel);
         bs.resetBall();
         // isGaming becomes false only when an unlock picture is shown.
-        GameObject.Find("Ball").GetComponent<BallScript>().isGaming = pause;         
+        GameObject.Find("Ball").GetComponent<BallScript>().isGaming = keepPlaying;         
     }
 
     public void Generate()
