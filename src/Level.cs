@@ -261,19 +261,19 @@ public class Level : MonoBehaviour
                 t = 1;
             }
             else { 
-                ArrayList at = new ArrayList();
-                foreach(allowedType t2 in allowedTypes)
+                ArrayList pool = new ArrayList();
+                foreach(allowedType entry in allowedTypes)
                 {
-                    for (int i = 0; i < t2.prob; i++)
+                    for (int i = 0; i < entry.prob; i++)
                     {
-                        at.Add(t2.type);
+                        pool.Add(entry.type);
                     }
                 }
                 // Random.Range with ints excludes the upper bound, so every pool entry is equally
                 // likely. For level 1 the weights 4 and 1 give a pool of five, so type 2 comes up
                 // one time in five.
-                t = Random.Range(0, at.Count);
-                t = (int)at[t];
+                t = Random.Range(0, pool.Count);
+                t = (int)pool[t];
             }
         }
         else
