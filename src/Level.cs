@@ -272,8 +272,7 @@ public class Level : MonoBehaviour
                 // Random.Range with ints excludes the upper bound, so every pool entry is equally
                 // likely. For level 1 the weights 4 and 1 give a pool of five, so type 2 comes up
                 // one time in five.
-                t = Random.Range(0, pool.Count);
-                t = (int)pool[t];
+                t = (int)pool[Random.Range(0, pool.Count)];
             }
         }
         else
