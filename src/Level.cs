@@ -202,7 +202,7 @@ public class Level : MonoBehaviour
     Vector3 getBoxCords(float x, float y, float z)
     {
         // Each step moves back one unit along x or z with equal chance.
-        float odd = Random.Range(0, 2);
+        int odd = Random.Range(0, 2);
         float nextX = odd == 0 ? x - 1 : x;
         float nextZ = odd == 1 ? z - 1 : z;
         float nextY = y;
